@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LeaveGame : MonoBehaviour
+{
+    public void QuitGame()
+    {
+        Application.Quit();
+    }
+}
