@@ -26,12 +26,12 @@ public class CustomNetworkManager : NetworkManager
         if (SceneManager.GetActiveScene().buildIndex == 1)
         {
             NetworkPlayerController Player = Instantiate(PlayerControllerPref);
-            Player.NetworkconectionID = conn.connectionId;
+            Player.conectionID = conn.connectionId;
             // Ids start at 1, in connection order.
-            Player.NetworkplayerIdNum = players.Count + 1;
+            Player.playerIdNum = players.Count + 1;
             // Assumes the Steam lobby member order matches the order in which connections were
             // added.
-            Player.NetworkplayerSteamID = (ulong)SteamMatchmaking.GetLobbyMemberByIndex((CSteamID)steamLobbyId, players.Count);
+            Player.playerSteamID = (ulong)SteamMatchmaking.GetLobbyMemberByIndex((CSteamID)steamLobbyId, players.Count);
 
             NetworkServer.AddPlayerForConnection(conn, Player.gameObject);
         }

@@ -9,6 +9,6 @@ public class OnDamageCaller : MonoBehaviour
         public void DoDamage(EnemyType.Type type)
     {
         Debug.Log("1"+type);
-        this._healthSystem.OnDmgTaken(type);
+        this._healthSystem.OnDmgTaken();
     }
 }
