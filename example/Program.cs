@@ -15,9 +15,6 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    static readonly Dictionary<string, CSteamID> users = new Dictionary<string, CSteamID>();
-    static readonly Dictionary<string, NetworkConnectionToClient> connections = new Dictionary<string, NetworkConnectionToClient>();
-
     public static void Main(string[] args)
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -65,12 +62,11 @@ public static class Program
             case "join":
                 var manager = (CustomNetworkManager)NetworkManager.singleton;
                 if (!SteamDirectory.Join(User(w[1]), (CSteamID)manager.steamLobbyId)) throw new Exception("the lobby is full or not open");
-                connections[w[1]] = manager.ConnectRemote();
+                manager.ConnectRemote();
                 break;
             case "leave":
                 SteamDirectory.Leave(User(w[1]), (CSteamID)((CustomNetworkManager)NetworkManager.singleton).steamLobbyId);
-                connections[w[1]].Disconnect();
-                connections.Remove(w[1]);
+                NetworkServer.connections.Values.First(c => c.identity && c.identity.GetComponent<NetworkPlayerController>().playerSteamID == User(w[1]).m_SteamID).Disconnect();
                 break;
             case "show":
                 Show();
@@ -80,7 +76,7 @@ public static class Program
         }
     }
 
-    static CSteamID User(string name) => users.TryGetValue(name, out var id) ? id : users[name] = SteamDirectory.AddUser(name);
+    static CSteamID User(string name) => SteamDirectory.Find(name) ?? SteamDirectory.AddUser(name);
 
     /// <summary>Without a method, presses the object's button; with one, calls that public method of its scripts.</summary>
     static void Click(GameObject target, string[] args)

@@ -47,7 +47,7 @@ namespace Steamworks
             SteamDirectory.users.TryGetValue(id.m_SteamID, out var u) ? u.name : "[unknown]";
         /// <summary>An image handle, or -1 when the user has no avatar.</summary>
         public static int GetLargeFriendAvatar(CSteamID id) =>
-            SteamDirectory.users.TryGetValue(id.m_SteamID, out var u) && u.avatar != null ? (int)id.m_SteamID : -1;
+            SteamDirectory.users.TryGetValue(id.m_SteamID, out var u) ? u.avatar : -1;
     }
 
     public static class SteamUtils
@@ -55,15 +55,15 @@ namespace Steamworks
         public static bool GetImageSize(int image, out uint width, out uint height)
         {
             width = height = 0;
-            if (!SteamDirectory.users.TryGetValue((ulong)image, out var u) || u.avatar == null) return false;
-            width = height = (uint)System.Math.Sqrt(u.avatar.Length / 4);
+            if (image < 0 || image >= SteamDirectory.images.Count) return false;
+            width = height = (uint)System.Math.Sqrt(SteamDirectory.images[image].Length / 4);
             return true;
         }
 
         public static bool GetImageRGBA(int image, byte[] dest, int destSize)
         {
-            if (!SteamDirectory.users.TryGetValue((ulong)image, out var u) || u.avatar == null || destSize < u.avatar.Length) return false;
-            u.avatar.CopyTo(dest, 0);
+            if (image < 0 || image >= SteamDirectory.images.Count || destSize < SteamDirectory.images[image].Length) return false;
+            SteamDirectory.images[image].CopyTo(dest, 0);
             return true;
         }
     }
@@ -127,18 +127,19 @@ namespace Steamworks
     /// <summary>The host's part: the users and lobbies that Steam's servers would hold.</summary>
     public static class SteamDirectory
     {
-        internal class User { public string name; public byte[] avatar; }
+        internal class User { public string name; public int avatar = -1; }
         internal class Lobby { public ELobbyType type; public int max; public List<ulong> members = new List<ulong>(); public Dictionary<string, string> data = new Dictionary<string, string>(); }
 
         internal static readonly Dictionary<ulong, User> users = new Dictionary<ulong, User>();
         internal static readonly Dictionary<ulong, Lobby> lobbies = new Dictionary<ulong, Lobby>();
+        internal static readonly List<byte[]> images = new List<byte[]>();
         internal static CSteamID local;
         static ulong nextId;
 
         /// <summary>Starts afresh with this process's user signed in under that name.</summary>
         public static void Reset(string localName, byte[] avatar = null)
         {
-            users.Clear(); lobbies.Clear(); nextId = 76561198000000000;
+            users.Clear(); lobbies.Clear(); images.Clear(); nextId = 76561198000000000;
             Callback<LobbyCreated_t>.handlers.Clear(); Callback<LobbyEnter_t>.handlers.Clear();
             Callback<LobbyMatchList_t>.handlers.Clear(); Callback<LobbyDataUpdate_t>.handlers.Clear();
             local = AddUser(localName, avatar);
@@ -147,9 +148,17 @@ namespace Steamworks
         /// <summary>Another user, with an optional square RGBA avatar.</summary>
         public static CSteamID AddUser(string name, byte[] avatar = null)
         {
-            users[++nextId] = new User { name = name, avatar = avatar };
+            users[++nextId] = new User { name = name };
+            if (avatar != null)
+            {
+                users[nextId].avatar = images.Count;
+                images.Add(avatar);
+            }
             return new CSteamID(nextId);
         }
+
+        public static CSteamID? Find(string name) =>
+            users.Where(u => u.Value.name == name).Select(u => (CSteamID?)new CSteamID(u.Key)).FirstOrDefault();
 
         public static ulong OpenLobby(CSteamID owner, ELobbyType type, int maxMembers)
         {
