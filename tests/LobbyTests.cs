@@ -104,7 +104,7 @@ public class LobbyTests
         Assert.Equal(0, calls);
 
         Play.Run("run 0.6");
-        transitions.MakeTransition();
+        transitions.MakeTransition(() => { });
         Play.Run("run 1.1");
         Assert.Equal(1, calls);
 
@@ -113,5 +113,9 @@ public class LobbyTests
         transitions.FinishTransition();
         Play.Run("run 2.1");
         Assert.False(Play.Find("Transition").activeSelf);
+        transitions.MakeTransition();
+        Assert.True(Play.Find("Transition").activeSelf);
+        Play.Run("run 1.1");
+        Assert.Equal(1, calls);
     }
 }
