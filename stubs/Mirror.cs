@@ -40,7 +40,6 @@ namespace Mirror
         public NetworkConnectionToClient connectionToClient => netIdentity?.connectionToClient;
         public bool isServer => NetworkServer.active;
         public bool isOwned => connectionToClient != null && connectionToClient == NetworkServer.localConnection;
-        public bool isLocalPlayer => isOwned && NetworkServer.localConnection.identity == netIdentity;
         public virtual void OnStartClient() { }
         public virtual void OnStopClient() { }
         public virtual void OnStartLocalPlayer() { }

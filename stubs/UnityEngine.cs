@@ -91,9 +91,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Every line logged since the last Engine.Reset, for a reader of the run.</summary>
-        public static readonly List<string> lines = new List<string>();
-        public static void Log(object message) { lines.Add("" + message); Console.WriteLine(message); }
+        public static void Log(object message) => Console.WriteLine(message);
         public static void LogException(Exception e) => Log("Exception: " + e);
     }
 
@@ -139,10 +137,7 @@ namespace UnityEngine
         internal Object Copy() => (Object)MemberwiseClone();
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T { name = typeof(T).Name };
-    }
+    public class ScriptableObject : Object { }
 
     public sealed class GameObject : Object
     {
@@ -161,8 +156,6 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
-
         public void SetActive(bool value)
         {
             if (value == activeSelfValue) return;
@@ -218,7 +211,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentValue; set => SetParent(value, true); }
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -297,7 +289,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float mass = 1, drag;
-        public bool isKinematic;
     }
 
     /// <summary>Every collider is a circle of this radius around its object.</summary>
@@ -417,7 +408,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in live.ToList()) Kill(g);
-            live.Clear(); scenes.Clear(); destroyQueue.Clear(); coroutines.Clear(); touching.Clear(); Debug.lines.Clear();
+            live.Clear(); scenes.Clear(); destroyQueue.Clear(); coroutines.Clear(); touching.Clear();
             activeScene = pendingScene = -1;
             Time.timeScale = 1; Time.time = Time.unscaledTime = fixedTime = 0;
             Application.isQuitting = false;
@@ -633,7 +624,7 @@ namespace UnityEngine
         /// <summary>A body moving into another solid body shoves it along, in proportion to their masses.</summary>
         static void Push(Rigidbody2D mover, Rigidbody2D other, Vector2 normal, float overlap)
         {
-            if (mover == null || other == null || other.isKinematic) return;
+            if (mover == null || other == null) return;
             float along = mover.velocity.x * normal.x + mover.velocity.y * normal.y;
             if (along <= 0) return;
             other.transform.position = other.transform.position + (Vector3)(normal * overlap);
