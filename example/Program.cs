@@ -131,7 +131,7 @@ public static class Program
             {
                 TextMeshProUGUI t => $"text \"{t.text}\"",
                 Button b => b.interactable ? "interactable" : "not interactable",
-                Image i => "image " + i.sprite,
+                Image i => i.sprite != null ? "image " + i.sprite : null,
                 RawImage r => r.texture is Texture2D t2 ? $"avatar {t2.width}x{t2.height}" : "no avatar",
                 SpriteRenderer s => $"sprite {s.sprite}" + (s.color.a < 1 ? $" alpha {s.color.a}" : ""),
                 CinemachineVirtualCamera v => "priority " + v.Priority,
