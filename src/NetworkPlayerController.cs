@@ -12,20 +12,7 @@ public class NetworkPlayerController : NetworkBehaviour
     [SyncVar] public ulong playerSteamID;
     [SyncVar] public string playerName;
 
-    CustomNetworkManager manager;
-
-    CustomNetworkManager Manager
-    {
-        get
-        {
-            if (manager != null)
-            {
-                return manager;
-            }
-
-            return manager = NetworkManager.singleton as CustomNetworkManager;
-        }
-    }
+    CustomNetworkManager Manager => NetworkManager.singleton as CustomNetworkManager;
 
     private void Awake()
     {
