@@ -30,7 +30,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -327,12 +326,10 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public string lastTrigger;
         public void SetFloat(string name, float value) => floats[name] = value;
 
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             if (runtimeAnimatorController != null && runtimeAnimatorController.events.TryGetValue(name, out var clip))
                 Engine.StartCoroutine(this, Play(clip));
         }
