@@ -56,10 +56,12 @@ public class Bullet : NetworkBehaviour
     {
         if (!canDoDmg || !isServer) return;
 
-        // Layer 3 hits destroy the bullet but do not return, so the tag checks below still run.
+        // A layer 3 wall ends the bullet before it can hit anything else.
         if (collision.gameObject.layer == 3)
         {
+            canDoDmg = false;
             NetworkServer.Destroy(gameObject);
+            return;
         }
 
         if (collision.gameObject.tag == "DamageAbleEnemy")

@@ -44,7 +44,7 @@ public class CloseSpawnersController : NetworkBehaviour
     {
         if (!Pause 
             && _activeSpawners.Count > 0 
-            && _parentObject.transform.childCount <= _maxEnemies)SpawnOneEnemyFromRandomSpawner();
+            && _parentObject.transform.childCount < _maxEnemies)SpawnOneEnemyFromRandomSpawner();
         
         yield return new WaitForSeconds(_spawnTimer);
         StartCoroutine(SpawnFromRandomSpawnerPeriodically());

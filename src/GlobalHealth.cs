@@ -22,7 +22,7 @@ public class GlobalHealth : NetworkBehaviour
     [Command(requiresAuthority = false)]
     public void CmdTakeDmg(int numOfHeart)
     {
-        if (numOfHeart < this.numOfHeart || numOfHeart >= hearts.Count) return;
+        if (numOfHeart > this.numOfHeart || numOfHeart >= hearts.Count) return;
         RpcTakeDmg(numOfHeart);
     }
 

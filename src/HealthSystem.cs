@@ -21,8 +21,12 @@ public class HealthSystem : NetworkBehaviour
         if(tag == "Enemy")
         {
             RpcCreateParticleEffect();
-            Instantiate(particleObj1, gameObject.transform.position, Quaternion.identity);
-            Instantiate(particleObj2, gameObject.transform.position, Quaternion.identity);
+            // A host is its own client and already made the particles through the RPC.
+            if (!isClient)
+            {
+                Instantiate(particleObj1, gameObject.transform.position, Quaternion.identity);
+                Instantiate(particleObj2, gameObject.transform.position, Quaternion.identity);
+            }
             NetworkServer.Destroy(gameObject);
             return;
         }

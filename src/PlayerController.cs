@@ -79,12 +79,12 @@ public class PlayerController : MonoBehaviour
     {
         int temp = hp1.GetHp();
         temp += hp2.GetHp();
-        // Only a drop in the combined total updates the hearts, and only the slot at the old total
-        // minus one is emptied. A drop of two in one frame still empties one heart: with 5 falling
-        // to 3, only index 4 changes.
-        if (actualLife > temp)
+        // Only a drop in the combined total updates the hearts: each slot from the old total minus
+        // one down to the new total is emptied, so with 5 falling to 3, indices 4 and 3 change.
+        while (actualLife > temp)
         {
             UpdateHealthUI();
+            actualLife--;
         }
         // Stored after the comparison so the next frame compares against this frame's total; a
         // heal raises it without touching the sprites.

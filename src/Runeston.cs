@@ -12,10 +12,9 @@ public class Runeston : MonoBehaviour
     {
         if(rb.velocity.magnitude > maxMagnitude)
         {
-            // Speed over the cap scales the loss, e.g. at 2.7 the excess 1 zeroes velocity
-            // entirely; excess at or above 1 stops or reverses it.
+            // The excess is taken off along the direction of travel, leaving the speed at the cap.
             float i = rb.velocity.magnitude - maxMagnitude;
-            rb.velocity -= rb.velocity * i;
+            rb.velocity -= rb.velocity.normalized * i;
         }
     }
 }

@@ -24,10 +24,9 @@ public class Runestone : NetworkBehaviour
         {
             if (isServer)
             {
-                // The excess is scaled off proportionally, not clamped: at speed 2.0 with a cap of
-                // 1.7, velocity is multiplied by 0.7.
+                // The excess is taken off along the direction of travel, leaving the speed at the cap.
                 float change = rb.velocity.magnitude - maxMagnitude;
-                rb.velocity -= rb.velocity * change;
+                rb.velocity -= rb.velocity.normalized * change;
             }
         }
 

@@ -15,6 +15,7 @@ public class ServerListManager : MonoBehaviour
     [SerializeField] private GameObject serverDataPref;
 
     private List<CSteamID> idList = new List<CSteamID>();
+    private HashSet<ulong> shownIds = new HashSet<ulong>();
 
     protected Callback<LobbyDataUpdate_t> lobbyDataUpdated;
     protected Callback<LobbyMatchList_t> lobbyList;
@@ -41,6 +42,7 @@ public class ServerListManager : MonoBehaviour
         // Ids are cleared too, so that late data callbacks do not recreate old rows.
         servers.Clear();
         idList.Clear();
+        shownIds.Clear();
 
         SteamMatchmaking.AddRequestLobbyListResultCountFilter(100);
 
@@ -70,9 +72,8 @@ public class ServerListManager : MonoBehaviour
         foreach(CSteamID id in idList)
         {
             string gameName = SteamMatchmaking.GetLobbyData((CSteamID)id.m_SteamID, "gameName");
-            // A lobby that sends several data updates adds a row each time, since nothing checks
-            // for an existing row.
-            if(id.m_SteamID == res.m_ulSteamIDLobby && string.Compare(gameName, "mytestgame") == 0)
+            // A lobby that sends several data updates, or is listed twice, still gets one row.
+            if(id.m_SteamID == res.m_ulSteamIDLobby && string.Compare(gameName, "mytestgame") == 0 && shownIds.Add(id.m_SteamID))
             {
                 GameObject lobbyDataItem = Instantiate(serverDataPref);
 

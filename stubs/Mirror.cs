@@ -39,6 +39,7 @@ namespace Mirror
         public NetworkIdentity netIdentity => GetComponentInParent<NetworkIdentity>();
         public NetworkConnectionToClient connectionToClient => netIdentity?.connectionToClient;
         public bool isServer => NetworkServer.active;
+        public bool isClient => NetworkClient.active;
         public bool isOwned => connectionToClient != null && connectionToClient == NetworkServer.localConnection;
         public virtual void OnStartClient() { }
         public virtual void OnStopClient() { }

@@ -60,7 +60,7 @@ public class EnemyTests
 
         Spawning.Pause = false;
         Play.Run("run 0.3");
-        Assert.Equal(2, Enemies.Length);
+        Assert.Single(Enemies);
         Assert.All(Enemies, e => Assert.InRange(e.transform.position.y, 2.3f, 5));
     }
 
@@ -108,7 +108,7 @@ public class EnemyTests
         melee.GetComponent<HealthSystem>().OnDmgTaken();
         Play.Run("run 0.1");
         Assert.False(melee);
-        Assert.Equal(4, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Particles(Clone)"));
+        Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Particles(Clone)"));
 
         Spawn<RangedController>(1, -10, 10);
         Spawning.Pause = false;
@@ -126,15 +126,16 @@ public class EnemyTests
     }
 
     [Fact]
-    public void GlobalHealthIgnoresAHeartNumberBelowTheCountOrPastTheHearts()
+    public void GlobalHealthTakesAClientsLoweredCountAndIgnoresAHigherOneOrOnePastTheHearts()
     {
         Play.Hosted("GameScene");
         Play.Run("run 0.1");
         var health = Play.Get<GlobalHealth>("GlobalHealth");
-        health.OnDmgTaken();
+        health.CmdTakeDmg(2);
+        health.CmdTakeDmg(1);
+        health.CmdTakeDmg(2);
         health.CmdTakeDmg(3);
-        health.CmdTakeDmg(0);
-        Assert.Equal("heart heart emptyHeart", Play.Hearts);
+        Assert.Equal("heart emptyHeart emptyHeart", Play.Hearts);
         Assert.False(Play.Find("GameOverScreen").activeSelf);
     }
 }

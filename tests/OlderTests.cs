@@ -107,13 +107,13 @@ public class OlderTests
     }
 
     [Fact]
-    public void TheOldStoneCutsItsSpeedOverTheCap()
+    public void TheOldStoneCutsItsSpeedToTheCapWithoutTurning()
     {
         Runeston stone = null;
         Play.Old(() => stone = Scenes.Add<Runeston>(Body("OldStone", 0)));
-        stone.GetComponent<Rigidbody2D>().velocity = new Vector2(2, 0);
+        stone.GetComponent<Rigidbody2D>().velocity = new Vector2(3, 0);
         Play.Run("run 0.02");
-        Assert.InRange(stone.GetComponent<Rigidbody2D>().velocity.magnitude, 1.3f, 1.5f);
+        Assert.InRange(stone.GetComponent<Rigidbody2D>().velocity.x, 1.6f, 1.7f);
     }
 
     [Fact]

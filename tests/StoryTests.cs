@@ -24,13 +24,13 @@ public class StoryTests
     }
 
     [Fact]
-    public void TheStoneSpeedOverTheCapIsCutBackBelowIt()
+    public void TheStoneSpeedOverTheCapIsCutBackToItWithoutTurningTheStone()
     {
         Play.Hosted("TutorialScene");
         var body = Play.Get<Rigidbody2D>("Runestone");
-        body.velocity = new Vector2(0, 2);
+        body.velocity = new Vector2(0, 3);
         Play.Run("run 0.02");
-        Assert.InRange(body.velocity.magnitude, 1.3f, 1.4f);
+        Assert.InRange(body.velocity.y, 1.6f, 1.7f);
     }
 
     [Fact]
