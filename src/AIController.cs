@@ -3,8 +3,8 @@ using Pathfinding;
 using UnityEngine;
 
 /// <summary>
-/// Only the enum is used; its order matters because ChangeAnimator casts 1 and 2 to Blue and
-/// Orange.
+/// Only the enum is used: ChangeAnimator picks Blue or Orange, and Player marks bullets that
+/// hurt the players.
 /// </summary>
 public class Creature
 {
@@ -65,9 +65,9 @@ public class AIController : NetworkBehaviour
         if (RandomizeOnStart)
         {
             Debug.Log("Change type");
-            // Random value above 0.5 gives 1 (Blue), otherwise 2 (Orange); Player (0) is never
+            // Random value above 0.5 gives Blue, otherwise Orange; Player is never
             // chosen.
-            finalType = (Creature.Type)((Random.Range(0f, 1f) > 0.5f) ? 1 : 2);
+            finalType = Random.Range(0f, 1f) > 0.5f ? Creature.Type.Blue : Creature.Type.Orange;
         }
 
         RcpChangeAnimator(finalType);
