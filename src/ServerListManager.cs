@@ -71,7 +71,7 @@ public class ServerListManager : MonoBehaviour
         // the id list for it.
         foreach(CSteamID id in idList)
         {
-            string gameName = SteamMatchmaking.GetLobbyData((CSteamID)id.m_SteamID, "gameName");
+            string gameName = SteamMatchmaking.GetLobbyData(id, "gameName");
             // A lobby that sends several data updates, or is listed twice, still gets one row.
             if(id.m_SteamID == res.m_ulSteamIDLobby && string.Compare(gameName, "mytestgame") == 0 && shownIds.Add(id.m_SteamID))
             {
@@ -79,8 +79,8 @@ public class ServerListManager : MonoBehaviour
 
                 ServerListItem serverListItem = lobbyDataItem.GetComponent<ServerListItem>();
 
-                serverListItem.SetSteamID((CSteamID)id.m_SteamID);
-                serverListItem.SetServerName(SteamMatchmaking.GetLobbyData((CSteamID)id.m_SteamID, "name"));
+                serverListItem.SetSteamID(id);
+                serverListItem.SetServerName(SteamMatchmaking.GetLobbyData(id, "name"));
 
                 lobbyDataItem.transform.SetParent(serverList.transform, false);
                 servers.Add(lobbyDataItem);
