@@ -13,8 +13,8 @@ public class Runeston : MonoBehaviour
         if(rb.velocity.magnitude > maxMagnitude)
         {
             // The excess is taken off along the direction of travel, leaving the speed at the cap.
-            float i = rb.velocity.magnitude - maxMagnitude;
-            rb.velocity -= rb.velocity.normalized * i;
+            float change = rb.velocity.magnitude - maxMagnitude;
+            rb.velocity -= rb.velocity.normalized * change;
         }
     }
 }
