@@ -59,8 +59,7 @@ public class Bullet : NetworkBehaviour
         // A layer 3 wall ends the bullet before it can hit anything else.
         if (collision.gameObject.layer == 3)
         {
-            canDoDmg = false;
-            NetworkServer.Destroy(gameObject);
+            DestroyBullet();
             return;
         }
 
